@@ -1,0 +1,11 @@
+using System.Reflection.Emit;
+using Talnetec.Core;
+
+public class MyClass : BaseGeneratedParser
+{
+  public override float Calculate()
+  {
+    // With t = 2 this returns 18; t = 0 gives 6.
+    return (float)(6f+t*6f);
+  }
+}

@@ -25,6 +25,7 @@ using Error = Talnetec.Core.Error;
 namespace Talnetec.Player
 {
     using Core = Talnetec.Core.Core;
+    using Configuration = Talnetec.Core.Configuration;
 
     public class KickStart : GameWindow
     {
@@ -289,7 +290,7 @@ namespace Talnetec.Player
             Core.InitAfterGLContextCreation();
             if (Configuration.get().FullScreen)
             {
-                ShowCursor(false);
+                CursorVisible = false;
             }
 
             LoadingScreen loadingScreen = new LoadingScreen();
@@ -360,8 +361,8 @@ namespace Talnetec.Player
 
                         // The start frame is given in output frames and scaled to sub-frames,
                         // matching the counter used in OnRenderFrame; start 100 with 4 blur frames
-                        // becomes 400.
-                        frameCounter = (int)(frameCounter*Configuration.get().MotionBlurFrames);
+                        // becomes 400; a zero setting counts as one, as in OnRenderFrame.
+                        frameCounter = (int)(frameCounter*Math.Max(1, Configuration.get().MotionBlurFrames));
                         i++;
                         break;
 

@@ -14,7 +14,7 @@ namespace Talnetec.Core
     {
         public static KeyboardDevice KeyboardDevice;
         public static Music Music;
-        public static EffectManager EffectManager = new EffectManager();
+        public static EffectManager EffectManager;
         private static AudioContext audio;
 
         /// <summary>

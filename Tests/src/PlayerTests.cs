@@ -103,12 +103,21 @@ namespace Talnetec.Tests
             }
         }
 
+        /// <summary>
+        /// The sample demo's files zipped into a .kak; gives its path.
+        /// </summary>
+        private static string MakeKak(string demo)
+        {
+            string kak = Path.Combine(NewFolder(), "demo.kak");
+            ZipFile.CreateFromDirectory(demo, kak);
+            return kak;
+        }
+
         [Fact]
         public void ExtractGivesBackTheArchivesFiles()
         {
             string demo = CopyDemo();
-            string kak = Path.Combine(NewFolder(), "demo.kak");
-            ZipFile.CreateFromDirectory(demo, kak);
+            string kak = MakeKak(demo);
             string dir = NewFolder();
 
             Assert.Equal(0, Run(dir, "--extract " + kak).Item1);
@@ -121,8 +130,7 @@ namespace Talnetec.Tests
         [Fact]
         public void KakPlaysFromAnEmptyFolder()
         {
-            string kak = Path.Combine(NewFolder(), "demo.kak");
-            ZipFile.CreateFromDirectory(CopyDemo(), kak);
+            string kak = MakeKak(CopyDemo());
             string dir = NewFolder();
 
             Assert.Equal(0, Run(dir, "--kak " + kak + " --captureCounter 0").Item1);

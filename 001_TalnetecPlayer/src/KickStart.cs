@@ -88,7 +88,7 @@ namespace Talnetec.Player
             GL.Viewport(Configuration.get().viewPort);
         }
         int same = 0;
-        int accumCount = 10;
+        int accumCount = 1;
         protected override void OnRenderFrame(OpenTK.FrameEventArgs e)
         {
             // Once the music ends, the next frame stops playback and closes the window.
@@ -149,9 +149,9 @@ namespace Talnetec.Player
             else
             {
                 GL.Accum(AccumOp.Accum, 1f / (float)Configuration.get().MotionBlurFrames);
-                // accumCount starts at 10, so with a blur setting of 10 or less the first frame
-                // already returns and swaps, and the buffer is cleared before the next batch.
-                if (accumCount >= Configuration.get().MotionBlurFrames)
+                // The first frame, counted from the start frame, is returned alone, so the buffer
+                // is cleared before the first full batch.
+                if (accumCount >= Configuration.get().MotionBlurFrames || frameCounter % Configuration.get().MotionBlurFrames == 0)
                 {
 
                     // Each pass added the frame at weight 1/MotionBlurFrames, so returning with
@@ -189,7 +189,7 @@ namespace Talnetec.Player
 
                 // The file number is the output frame index; with 4 blur frames, counter 400
                 // writes capture_00100.png.
-                string file = string.Format(Kak.DemoDir + "/capture/capture_{0:00000}.png", frameCounter/ (float)motionBlurFrames);
+                string file = Kak.DemoDir + string.Format("/capture/capture_{0:00000}.png", frameCounter/ (float)motionBlurFrames);
                 console.TraceInformation(file);
                
                 image.Save(file, ImageFormat.Png);

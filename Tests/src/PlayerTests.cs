@@ -84,8 +84,11 @@ namespace Talnetec.Tests
         [Fact]
         public void CaptureWritesNumberedUprightFrames()
         {
-            string dir = CopyDemo("<config><MotionBlurFrames>4</MotionBlurFrames></config>");
-            Assert.Equal(0, Run(dir, "--captureCounter 55").Item1);
+            // The frames go to the demo's folder, named here with a brace.
+            string demo = CopyDemo("<config><MotionBlurFrames>4</MotionBlurFrames></config>");
+            string dir = demo + "{0}";
+            Directory.Move(demo, dir);
+            Assert.Equal(0, Run(dir, "-d \"" + dir + "\" --captureCounter 55").Item1);
 
             int[] numbers = Directory.GetFiles(Path.Combine(dir, "capture")).Select(file => int.Parse(Path.GetFileNameWithoutExtension(file).Substring(8))).OrderBy(n => n).ToArray();
             Assert.Equal(Enumerable.Range(55, numbers.Length), numbers);
@@ -100,6 +103,13 @@ namespace Talnetec.Tests
                 Color below = frame.GetPixel((int)(frame.Width / 2 + 205 * scale), (int)(frame.Height / 2 + 185 * scale));
                 Assert.True(above.R > 200 && above.B < 100, above.ToString());
                 Assert.True(below.B > 200 && below.R < 100, below.ToString());
+            }
+            // The first frame, a single sub-frame, is as bright as the rest: at 55/30 s the logo's
+            // red half covers about 160,-108.
+            using (Bitmap first = new Bitmap(Path.Combine(dir, "capture", "capture_00055.png")))
+            {
+                Color red = first.GetPixel(first.Width / 2 + 160, first.Height / 2 + 108);
+                Assert.True(red.R > 200, red.ToString());
             }
         }
 

@@ -148,7 +148,7 @@ namespace Talnetec.Player
             }
             else
             {
-                GL.Accum(AccumOp.Accum, 1f / (float)Configuration.get().MotionBlurFrames);
+                GL.Accum(AccumOp.Accum, 1f / Configuration.get().MotionBlurFrames);
                 // The first frame, counted from the start frame, is returned alone, so the buffer
                 // is cleared before the first full batch.
                 if (accumCount >= Configuration.get().MotionBlurFrames || frameCounter % Configuration.get().MotionBlurFrames == 0)
@@ -157,7 +157,7 @@ namespace Talnetec.Player
                     // Each pass added the frame at weight 1/MotionBlurFrames, so returning with
                     // MotionBlurFrames/accumCount rescales to a full average; with 4 blur frames
                     // and 4 accumulated, the factor is 1.
-                    GL.Accum(AccumOp.Return, (float)Configuration.get().MotionBlurFrames / (float)accumCount);
+                    GL.Accum(AccumOp.Return, (float)Configuration.get().MotionBlurFrames / accumCount);
                     if (Configuration.get().capture)
                     {
                         captureNow();
@@ -189,7 +189,7 @@ namespace Talnetec.Player
 
                 // The file number is the output frame index; with 4 blur frames, counter 400
                 // writes capture_00100.png.
-                string file = Kak.DemoDir + string.Format("/capture/capture_{0:00000}.png", frameCounter/ (float)motionBlurFrames);
+                string file = Kak.DemoDir + string.Format("/capture/capture_{0:00000}.png", frameCounter/ motionBlurFrames);
                 console.TraceInformation(file);
                
                 image.Save(file, ImageFormat.Png);
@@ -362,14 +362,14 @@ namespace Talnetec.Player
                         // The start frame is given in output frames and scaled to sub-frames,
                         // matching the counter used in OnRenderFrame; start 100 with 4 blur frames
                         // becomes 400; a zero setting counts as one, as in OnRenderFrame.
-                        frameCounter = (int)(frameCounter*Math.Max(1, Configuration.get().MotionBlurFrames));
+                        frameCounter = frameCounter*Math.Max(1, Configuration.get().MotionBlurFrames);
                         i++;
                         break;
 
                     case "--fullscreen":
                     case "-f":
                         // Any value other than "true" turns fullscreen off.
-                        Configuration.get().FullScreen = arguments[i + 1] == "true" ? true : false;
+                        Configuration.get().FullScreen = arguments[i + 1] == "true";
                         i++;
                         break;
 

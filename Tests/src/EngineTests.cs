@@ -9,7 +9,7 @@ using Xunit;
 namespace Talnetec.Tests
 {
     /// <summary>
-    /// The rules that the jobs rest on, in the test's own process.
+    /// The engine's rules, in the test's own process.
     /// </summary>
     public class EngineTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Talnetec.Tests
 {
     /// <summary>
-    /// The player's jobs, through the built TalnetecPlayer.exe run as a process (Main names its
+    /// What the player does, through the built TalnetecPlayer.exe run as a process (Main names its
     /// thread, which a process can do once). They need a display and ALSOFT_DRIVERS=null.
     /// </summary>
     public class PlayerTests
